@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ArrowChipController : MonoBehaviour
+{
+    public GameObject arrow;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CandyController : MonoBehaviour
+{
+    public GameController GC;
+    public int type;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SwitchChipParent : MonoBehaviour
+{
+    public GameObject obj, col;
+}
