@@ -16,9 +16,10 @@ public static class SaveJson
     /// </summary>
     public static T Load<T>(T data, string key)
     {
-        if (!File.Exists(FilePath(key)))
+        string path = FilePath(key);
+        if (!File.Exists(path))
             return data;
-        return JsonUtility.FromJson<T>(File.ReadAllText(FilePath(key)));
+        return JsonUtility.FromJson<T>(File.ReadAllText(path));
     }
 
     static string FilePath(string key)
