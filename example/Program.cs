@@ -213,10 +213,11 @@ public static class Host
                     Input.primaryButtonHeld = word[0] == "press";
                     break;
                 case "move":
+                    int i = int.Parse(word[1]), j = int.Parse(word[2]);
                     foreach (Transform cell in scene["StageParent"].transform)
                     {
                         StageChipInfo info = cell.GetComponent<StageChipInfo>();
-                        if (info != null && info.i == int.Parse(word[1]) && info.j == int.Parse(word[2]))
+                        if (info != null && info.i == i && info.j == j)
                             info.ChangeStageData();
                     }
                     break;
