@@ -34,8 +34,8 @@ public class StageGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Children tagged "CandyChecker" are kept. Renderers leave color1_obj before their objects are
-    /// destroyed.
+    /// Children tagged "CandyChecker" are kept. Every renderer of a child, its own children's too,
+    /// leaves UIC's theme lists before the child is destroyed.
     /// </summary>
     void DestroyAllChildren()
     {
@@ -43,7 +43,12 @@ public class StageGenerator : MonoBehaviour
         {
             if (child.gameObject.tag != "CandyChecker")
             {
-                PC.UIC.color1_obj.Remove(child.GetComponent<SVGRenderer>());
+                foreach (SVGRenderer renderer in child.gameObject.GetComponentsInChildren<SVGRenderer>())
+                {
+                    PC.UIC.color1_obj.Remove(renderer);
+                    PC.UIC.color2_obj.Remove(renderer);
+                    PC.UIC.color_sand_obj.Remove(renderer);
+                }
                 Destroy(child.gameObject);
             }
         }

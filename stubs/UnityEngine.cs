@@ -95,6 +95,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The object's own components of that type, then its children's, depth first.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponents<T>().Concat(transform.Cast<Transform>().SelectMany(child => child.gameObject.GetComponentsInChildren<T>())).ToArray();
+        }
+
+        /// <summary>
         /// Calls the method of that name, of any access, on every MonoBehaviour that has it.
         /// </summary>
         public void SendMessage(string methodName, object value = null, bool requireReceiver = true)

@@ -235,8 +235,10 @@ public class GameTests
     {
         SaveStage(1, new[] { 1, 2, 3, 5, 6, 7, 8 }, new[] { 2 });
         Host.Start();
-        Do("set ProjectController colorThemeIndex 1", "click StageIcon2 OnClick");
+        Do("set ProjectController colorThemeIndex 1", "click StageIcon2 OnClick", "click StageIcon2 OnClick");
         Transform[] can = Children("Can");
+        UIController UIC = Get<UIController>("UIController");
+        Assert.Equal((4, 1, 2), (UIC.color1_obj.Count, UIC.color2_obj.Count, UIC.color_sand_obj.Count));
         Assert.Equal(new[] { "CandyChecker", "wall1(Clone)", "arrow2(Clone)", "sand3(Clone)", "switch5(Clone)", "door6(Clone)", "switch7(Clone)", "door8(Clone)" }, can.Select(t => t.gameObject.name));
         Assert.Equal(-4.05, can[2].localPosition.x, 0.001);
         Assert.Equal(3.15, can[2].localPosition.y, 0.001);
