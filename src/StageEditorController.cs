@@ -125,13 +125,13 @@ public class StageEditorController : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps time[0] &gt; time[1] &gt; time[2]; a rejected value puts back the old text. With 30,
-    /// 20, 10, entering 25 in slot 2 is rejected.
+    /// Keeps time[0] &gt; time[1] &gt; time[2]; a rejected value or a text that is no number puts
+    /// back the old text. With 30, 20, 10, entering 25 in slot 2 is rejected.
     /// </summary>
     public void ChangeStarTime(int i)
     {
-        int num = int.Parse(starTimeInput[i].text);
-        if ((i >= 1 && starTimes[i - 1] <= num) || (i <= 1 && starTimes[i + 1] >= num))
+        int num;
+        if (!int.TryParse(starTimeInput[i].text, out num) || (i >= 1 && starTimes[i - 1] <= num) || (i <= 1 && starTimes[i + 1] >= num))
             starTimeInput[i].text = starTimes[i] + "";
         else
             starTimes[i] = num;
