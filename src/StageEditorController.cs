@@ -254,31 +254,30 @@ public class StageEditorController : MonoBehaviour
 
         // With stageIndex 0, an empty first cell (type 0, index 0) adds (0+1)*3*1 = 3 and the next
         // adds (0+4)*3*4 = 48.
-        int sseed = stageIndex+1;
-        int ssseed = sseed;
+        int seed = stageIndex+1;
         for (int i = 0; i < 10; ++i)
         {
             for (int j = 0; j < 10; ++j)
             {
-                key += (stageData[i,j].type + ssseed) * (stageData[i,j].chipIndex+3) * ssseed;
-                ssseed += 3;
+                key += (stageData[i,j].type + seed) * (stageData[i,j].chipIndex+3) * seed;
+                seed += 3;
             }
 
             // The seed grows by 3 per cell and doubles per row. int arithmetic wraps silently on
             // overflow.
-            ssseed *= 2;
+            seed *= 2;
         }
 
         for (int i = 0; i < 10; ++i)
         {
             for (int j = 0; j < 10; ++j)
             {
-                key += stageData[i, j].ang * ssseed;
-                ssseed -= 3;
+                key += stageData[i, j].ang * seed;
+                seed -= 3;
             }
 
             // The second pass walks the seed back down: minus 3 per cell, halved per row.
-            ssseed /= 2;
+            seed /= 2;
         }
 
         // Integer division: (30 + 10) / 20 = 2, so the default times double the key.
