@@ -150,28 +150,28 @@ public class StageGenerator : MonoBehaviour
                 // 캔디인 경우
                 else if (stageData[i, j].type == 1)
                 {
-                    GameObject stageChip = Instantiate(defaultCandy, Vector2.zero, Quaternion.identity);
-                    stageChip.transform.parent = candyHolder.transform;
-                    stageChip.transform.localPosition = new Vector2(-4.5f + j * 0.9f + 0.45f, 3.6f - i * 0.9f + 0.45f);
-                    stageChip.transform.localScale = Vector2.one * 0.95f;
+                    GameObject candy = Instantiate(defaultCandy, Vector2.zero, Quaternion.identity);
+                    candy.transform.parent = candyHolder.transform;
+                    candy.transform.localPosition = new Vector2(-4.5f + j * 0.9f + 0.45f, 3.6f - i * 0.9f + 0.45f);
+                    candy.transform.localScale = Vector2.one * 0.95f;
                     // Sample stages leave the candy's GC unset.
                     if(!isSample)
-                        stageChip.GetComponent<CandyController>().GC = GC;
+                        candy.GetComponent<CandyController>().GC = GC;
                     // type doubles as the index into each theme's candy list; ChangeCandyTheme
                     // relies on this.
-                    stageChip.GetComponent<CandyController>().type = stageData[i, j].chipIndex;
-                    stageChip.GetComponent<SVGRenderer>().vectorGraphics = candyImage[PC.candyThemeIndex].candies[stageData[i, j].chipIndex];
+                    candy.GetComponent<CandyController>().type = stageData[i, j].chipIndex;
+                    candy.GetComponent<SVGRenderer>().vectorGraphics = candyImage[PC.candyThemeIndex].candies[stageData[i, j].chipIndex];
                     // Exactly one collider is enabled per candy: a circle for indices 2 and 3, a
                     // box for all others.
                     if(stageData[i, j].chipIndex == 2 || stageData[i, j].chipIndex == 3)
                     {
-                        stageChip.GetComponent<CircleCollider2D>().enabled = true;
+                        candy.GetComponent<CircleCollider2D>().enabled = true;
                     }
                     else
                     {
-                        stageChip.GetComponent<BoxCollider2D>().enabled = true;
+                        candy.GetComponent<BoxCollider2D>().enabled = true;
                     }
-                    generatedCandyList.Add(stageChip);
+                    generatedCandyList.Add(candy);
                 }
             }
         }
