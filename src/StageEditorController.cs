@@ -137,18 +137,18 @@ public class StageEditorController : MonoBehaviour
             starTimes[i] = num;
     }
 
-    public void SelectStageChip(int type)
+    public void SelectStageChip(int index)
     {
         // Type 0 selects a panel chip.
         selectedChipType = 0;
-        selectedChipIndex = type;
+        selectedChipIndex = index;
     }
 
-    public void selectCandy(int type)
+    public void selectCandy(int index)
     {
         // Type 1 selects a candy.
         selectedChipType = 1;
-        selectedChipIndex = type;
+        selectedChipIndex = index;
 
     }
 
